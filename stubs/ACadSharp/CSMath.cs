@@ -1,5 +1,7 @@
 // Stand-in for CSMath, the vector library of ACadSharp: only the members that ACadLib and this
 // stand-in call. See README.md.
+using System;
+
 namespace CSMath
 {
     public struct XY
@@ -27,6 +29,26 @@ namespace CSMath
             X = x;
             Y = y;
             Z = z;
+        }
+
+        public static XYZ operator +(XYZ a, XYZ b)
+        {
+            return new XYZ(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+        }
+
+        public static XYZ operator -(XYZ a, XYZ b)
+        {
+            return new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+        }
+
+        public static XYZ operator *(XYZ a, double factor)
+        {
+            return new XYZ(a.X * factor, a.Y * factor, a.Z * factor);
+        }
+
+        public double GetLength()
+        {
+            return Math.Sqrt(X * X + Y * Y + Z * Z);
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Windows.Forms;
+using System.Xml.Linq;
 using ACadLib;
 using ACadSharp;
 using ACadSharp.Entities;
@@ -109,6 +109,44 @@ ARC 0 256 1 2 0 1.5 0 3.14159
     }
 
     [Fact]
+    public void Read_samples_splines_refitted_from_their_fit_points_first()
+    {
+        string path = Path.Combine(dir, "splines.dwg");
+        File.WriteAllText(path, Header + @"SPLINE 0 256 3 0
+FIT 0 0 0
+FIT 5 0 0
+FIT 10 0 0
+SPLINE 0 256 3 1
+KNOTS 0 0 0 0 1 1 1 1
+CONTROL 0 0 0
+CONTROL 0 10 0
+CONTROL 10 10 0
+CONTROL 10 0 0
+SPLINE 0 256 3 0
+FIT 0 0 0
+FIT 10 10 0
+FIT 20 0 0
+FIT 30 10 0
+");
+        Assert.True(Run("read", path, "before"));
+        double[][][] polylines = XDocument.Parse(Clipboard()).Root.Elements("polyline")
+            .Select(p => p.Elements("Point").Select(e => new[] { (double)e.Attribute("x"), (double)e.Attribute("y") }).ToArray())
+            .ToArray();
+
+        Assert.Equal(new[] { new[] { 0.0, 0.0 }, new[] { 10.0, 0.0 } }, polylines[0]);
+
+        double[][] closed = polylines[1];
+        Assert.Equal(new[] { 0.0, 0.0 }, closed[0]);
+        Assert.True(closed.Length > 3);
+        Assert.Equal(closed[0], closed[closed.Length - 1]);
+
+        double[][] curve = polylines[2];
+        Assert.True(curve.Max(point => point[1]) > 10, "a smooth curve through (10, 10) rises past it");
+        foreach (double[] fit in new[] { new[] { 0.0, 0.0 }, new[] { 10.0, 10.0 }, new[] { 20.0, 0.0 }, new[] { 30.0, 10.0 } })
+            Assert.InRange(Enumerable.Range(1, curve.Length - 1).Min(i => Distance(fit, curve[i - 1], curve[i])), 0, 0.05);
+    }
+
+    [Fact]
     public void Rejected_input_returns_false_and_changes_nothing()
     {
         string path = Path.Combine(dir, "out.dwg");
@@ -148,6 +186,14 @@ ARC 0 256 1 2 0 1.5 0 3.14159
             fixed (char* filename = path)
                 return job == "write" ? new ClassCad().write(filename) : new ClassCad().read(filename);
         });
+    }
+
+    // The distance from p to the segment from a to b.
+    private static double Distance(double[] p, double[] a, double[] b)
+    {
+        double dx = b[0] - a[0], dy = b[1] - a[1];
+        double s = Math.Max(0, Math.Min(1, ((p[0] - a[0]) * dx + (p[1] - a[1]) * dy) / (dx * dx + dy * dy)));
+        return Math.Sqrt(Math.Pow(a[0] + s * dx - p[0], 2) + Math.Pow(a[1] + s * dy - p[1], 2));
     }
 
     private static string Clipboard()
