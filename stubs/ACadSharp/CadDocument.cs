@@ -10,7 +10,7 @@ namespace ACadSharp
 {
     public class CadDocument
     {
-        public const string ModelSpaceName = "*Model_Space";
+        private const string ModelSpaceName = "*Model_Space";
 
         public CadHeader Header { get; } = new CadHeader();
         public Table<Layer> Layers { get; } = new Table<Layer>();
