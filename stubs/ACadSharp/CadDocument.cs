@@ -31,7 +31,7 @@ namespace ACadSharp
         // Adds the layer and the text style that every drawing has.
         public void CreateDefaults()
         {
-            Layers.Add(new Layer("0") { Color = new Color(7) });
+            Layers.Add(new Layer("0"));
             TextStyles.Add(new TextStyle("Standard"));
         }
     }

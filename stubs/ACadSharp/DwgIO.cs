@@ -159,7 +159,7 @@ namespace ACadSharp.IO
                         doc.Header.AngularDirection = Parse<AngularDirection>(f[4]);
                         break;
                     case "LAYER":
-                        doc.Layers.Add(new Layer(f[1]) { Color = new Color(short.Parse(f[2], CultureInfo.InvariantCulture)) });
+                        doc.Layers.Add(new Layer(f[1]) { Color = Colour(f[2]) });
                         break;
                     case "STYLE":
                         doc.TextStyles.Add(new TextStyle(f[1])
@@ -225,7 +225,7 @@ namespace ACadSharp.IO
                 if (entity != null)
                 {
                     entity.Layer = doc.Layers[f[1]];
-                    entity.Color = new Color(short.Parse(f[2], CultureInfo.InvariantCulture));
+                    entity.Color = Colour(f[2]);
                     doc.Entities.Add(entity);
                     last = entity;
                 }
@@ -236,6 +236,11 @@ namespace ACadSharp.IO
         private static double Number(string field)
         {
             return double.Parse(field, NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
+
+        private static Color Colour(string field)
+        {
+            return new Color(short.Parse(field, CultureInfo.InvariantCulture));
         }
 
         private static bool Flag(string field)
