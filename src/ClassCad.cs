@@ -32,23 +32,39 @@ namespace ACadLib
             // 执行线程 STA
             if (Thread.CurrentThread.GetApartmentState() == ApartmentState.STA)
             {
-                Clipboard.SetText(txt); // 直接执行
+                try { Clipboard.SetText(txt); } // 直接执行
+                catch (Exception) { return false; } // as when another program holds the clipboard
             }
             else
             {
                 // 3. 创建 STA 线程执行剪贴板操作
-                Thread staThread = new Thread(SetClipboardText);
+                // An exception there is handed back here, as one left on that thread ends the process.
+                Exception error = null;
+                Thread staThread = new Thread(text => { try { SetClipboardText(text); } catch (Exception e) { error = e; } });
                 staThread.SetApartmentState(ApartmentState.STA);
                 staThread.Start(txt);
                 // Join blocks until the clipboard is set, so the caller only sees true after the
                 // text is on the clipboard.
                 staThread.Join(); // 等待完成
+                if (error != null)
+                    return false;
             }
             return true;
         }
 
         public unsafe bool write(char* filename)
         {
+            // The clipboard is reached from an STA thread only, so write runs on one, as read sets
+            // the clipboard on one.
+            if (Thread.CurrentThread.GetApartmentState() != ApartmentState.STA)
+            {
+                bool written = false;
+                Thread staThread = new Thread(() => written = write(filename));
+                staThread.SetApartmentState(ApartmentState.STA);
+                staThread.Start();
+                staThread.Join();
+                return written;
+            }
             try
             {
                 // With no text on the clipboard, the method returns false and no file is created.
