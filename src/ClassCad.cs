@@ -465,10 +465,10 @@ namespace ACadLib
                   radius = double.Parse(colecao.SelectSingleNode("Radius").InnerText);
                   startAngle = double.Parse(colecao.SelectSingleNode("Startangle").InnerText);
                   endAngle = double.Parse(colecao.SelectSingleNode("Endangle").InnerText);
-                  // An arc element must also contain Text, Start and End. If any of them is
+                  // An arc element with Text must also contain Start and End. If either of them is
                   // missing, an exception makes ParseXml return false, and write then produces no
                   // file even though some entities were already added to the in-memory document.
-                  value = colecao.SelectSingleNode("Text").InnerText;
+                  value = colecao.SelectSingleNode("Text")?.InnerText;
 
                     Arc arc1 = new Arc();
                     XYZ point4 = new XYZ(xPoint, yPoint, 0);
@@ -480,6 +480,9 @@ namespace ACadLib
                     ACadSharp.Color color1 = new ACadSharp.Color(256);
                     arc1.Color = color1;
                     block.Entities.Add(arc1);
+                    // An arc without Text, as read writes it, is imported as the arc alone.
+                    if (value == null)
+                      continue;
 
                     // Ponto inicial do arco
 
@@ -527,6 +530,22 @@ namespace ACadLib
 
                     continue;
 
+                }
+                else if (colecao.Name == "circle")
+                {
+                  XmlNode node = colecao.SelectSingleNode("Center");
+                  xPoint = double.Parse(node.Attributes["x0"].Value);
+                  yPoint = double.Parse(node.Attributes["y0"].Value);
+                  radius = double.Parse(colecao.SelectSingleNode("Radius").InnerText);
+
+                  Circle circle1 = new Circle();
+                  circle1.Center = new XYZ(xPoint, yPoint, 0);
+                  circle1.Radius = radius;
+                  circle1.Layer = layer;
+                  circle1.Color = new ACadSharp.Color(256);
+                  block.Entities.Add(circle1);
+
+                  continue;
                 }
               }
             }

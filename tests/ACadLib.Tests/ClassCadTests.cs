@@ -37,13 +37,15 @@ public class ClassCadTests : IDisposable
   <text><Point x=""4"" y=""4""/><Text>1:2</Text></text>
   <arc><Center x0=""5"" y0=""5""/><Radius>2</Radius><Startangle>0</Startangle><Endangle>1.5</Endangle>
     <Text>R2</Text><Start x=""7"" y=""5""/><End x=""5"" y=""7""/></arc>
+  <circle><Center x0=""1"" y0=""2""/><Radius>1.5</Radius></circle>
+  <arc><Center x0=""1"" y0=""2""/><Radius>1.5</Radius><Startangle>0</Startangle><Endangle>3.142</Endangle></arc>
 </entities>"));
 
         CadDocument doc = DwgReader.Read(path, null);
         Assert.Equal(ACadVersion.AC1018, doc.Header.Version);
         Assert.Equal(ACadSharp.Types.Units.UnitsType.Millimeters, doc.Header.InsUnits);
         Assert.Equal(1, doc.Layers["SlopeLE"].Color.Index);
-        Assert.Equal(new[] { "POLYLINE_2D", "POLYLINE_2D", "TEXT", "ARC", "POLYLINE_2D", "TEXT" },
+        Assert.Equal(new[] { "POLYLINE_2D", "POLYLINE_2D", "TEXT", "ARC", "POLYLINE_2D", "TEXT", "CIRCLE", "ARC" },
                      doc.Entities.Select(e => e.ObjectType.ToString()));
         Assert.All(doc.Entities, e => Assert.Equal("SlopeLE", e.Layer.Name));
         Assert.Equal(new[] { 10.0, 5.0 }, new[] { ((Polyline2D)doc.Entities[0]).Vertices[2].Location.X,
@@ -53,6 +55,7 @@ public class ClassCadTests : IDisposable
         TextEntity arcText = (TextEntity)doc.Entities[5];
         Assert.Equal("R2", arcText.Value);
         Assert.Equal("SLPZT", arcText.Style.Name);
+        Assert.Equal(1.5, ((Circle)doc.Entities[6]).Radius);
     }
 
     [Fact]
@@ -155,7 +158,7 @@ FIT 30 10 0
         Assert.False(Run("write", path, @"<entities version=""1.0""></entities>"));
         Assert.False(Run("write", path, @"<entities version=""1.0""><line><Point x=""1"" y=""1""/></line>
   <arc><Center x0=""5"" y0=""5""/><Radius>2</Radius><Startangle>0</Startangle><Endangle>1</Endangle>
-    <Start x=""7"" y=""5""/><End x=""5"" y=""7""/></arc></entities>"));
+    <Text>R2</Text></arc></entities>"));
         Assert.False(File.Exists(path));
 
         string dwg = Path.Combine(dir, "real.dwg");
