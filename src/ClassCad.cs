@@ -272,13 +272,14 @@ namespace ACadLib
                 // drawing units. The result is summed below, and these points are never emitted.
                 List<XYZ> lstSplinePnts = spline.PolygonalVertexes(30);
                 double espline = 0;
-                foreach (XYZ splpoint in lstSplinePnts)
+                for (int i = 0; i < lstSplinePnts.Count; i++)
                 {
+                  XYZ splpoint = lstSplinePnts[i];
                   // The first sample has no predecessor, so it adds no length. Every other sample
                   // adds its straight-line distance to the previous sample in XY only, ignoring Z.
-                  if (lstSplinePnts.IndexOf(splpoint) > 0)
+                  if (i > 0)
                   {
-                    XYZ prvSplpoint = lstSplinePnts[lstSplinePnts.IndexOf(splpoint)-1];
+                    XYZ prvSplpoint = lstSplinePnts[i-1];
 
                     espline = Math.Sqrt(Math.Pow(splpoint.Y - prvSplpoint.Y, 2) +
                                         Math.Pow(splpoint.X - prvSplpoint.X, 2)) + espline;
@@ -287,8 +288,9 @@ namespace ACadLib
 
                 // The segment count for the real sampling is the estimated length rounded to an
                 // integer, giving about one segment per drawing unit. For example, a length of
-                // 123.4 gives 123 segments and 123.6 gives 124.
-                int vpointca = Convert.ToInt32(espline);
+                // 123.4 gives 123 segments and 123.6 gives 124; a spline shorter than half a unit
+                // still gets one.
+                int vpointca = Math.Max(1, Convert.ToInt32(espline));
                 List<XYZ> cntrlpnts = spline.PolygonalVertexes(vpointca);
                 // Simplification with a tolerance of 0.001 drops samples that lie within 0.001
                 // units of the chord between kept points. Straight runs collapse to their
