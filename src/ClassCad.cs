@@ -271,7 +271,7 @@ namespace ACadLib
                 // This is a coarse 30-segment pass used only to estimate the curve length in
                 // drawing units. The result is summed below, and these points are never emitted.
                 List<XYZ> lstSplinePnts = spline.PolygonalVertexes(30);
-                double espline = 0;
+                double splineLength = 0;
                 for (int i = 0; i < lstSplinePnts.Count; i++)
                 {
                   XYZ splpoint = lstSplinePnts[i];
@@ -281,8 +281,8 @@ namespace ACadLib
                   {
                     XYZ prvSplpoint = lstSplinePnts[i-1];
 
-                    espline = Math.Sqrt(Math.Pow(splpoint.Y - prvSplpoint.Y, 2) +
-                                        Math.Pow(splpoint.X - prvSplpoint.X, 2)) + espline;
+                    splineLength = Math.Sqrt(Math.Pow(splpoint.Y - prvSplpoint.Y, 2) +
+                                             Math.Pow(splpoint.X - prvSplpoint.X, 2)) + splineLength;
                   }
                 }
 
@@ -290,27 +290,27 @@ namespace ACadLib
                 // integer, giving about one segment per drawing unit. For example, a length of
                 // 123.4 gives 123 segments and 123.6 gives 124; a spline shorter than half a unit
                 // still gets one.
-                int vpointca = Math.Max(1, Convert.ToInt32(espline));
-                List<XYZ> cntrlpnts = spline.PolygonalVertexes(vpointca);
+                int segmentCount = Math.Max(1, Convert.ToInt32(splineLength));
+                List<XYZ> polylinePoints = spline.PolygonalVertexes(segmentCount);
                 // Simplification with a tolerance of 0.001 drops samples that lie within 0.001
                 // units of the chord between kept points. Straight runs collapse to their
                 // endpoints, while curved parts keep their density.
-                cntrlpnts = DouglasPeucker(cntrlpnts, 0.001);
+                polylinePoints = DouglasPeucker(polylinePoints, 0.001);
                 if (spline.IsClosed)
                 {
                   // The first point is repeated only when there are at least two points, so a
                   // closed spline becomes a ring whose last point equals its first.
-                  if (cntrlpnts.Count > 1)
+                  if (polylinePoints.Count > 1)
                   {
-                    XYZ firstpoint = cntrlpnts[0];
-                    cntrlpnts.Add(firstpoint);
+                    XYZ firstpoint = polylinePoints[0];
+                    polylinePoints.Add(firstpoint);
                   }
                 }
 
 
                 XmlElement xmpolyline2 = xmldoc.CreateElement("polyline");
                 root.AppendChild(xmpolyline2);
-                foreach (XYZ point in cntrlpnts)
+                foreach (XYZ point in polylinePoints)
                 {
                   XmlElement xmlpoinp2 = xmldoc.CreateElement("Point");
                   xmlpoinp2.SetAttribute("x", point.X.ToString("0.000000"));
@@ -335,23 +335,23 @@ namespace ACadLib
               }
               else if (cad.ObjectType == ObjectType.ARC)
               {
-                Arc Arc = (Arc)(cad);       
+                Arc arc = (Arc)(cad);       
                 XmlElement xmArc = xmldoc.CreateElement("arc");
                 root.AppendChild(xmArc);
                 XmlElement xmcentro = xmldoc.CreateElement("Center");
-                xmcentro.SetAttribute("x0", Arc.Center.X.ToString("0.000000"));
-                xmcentro.SetAttribute("y0", Arc.Center.Y.ToString("0.000000"));
+                xmcentro.SetAttribute("x0", arc.Center.X.ToString("0.000000"));
+                xmcentro.SetAttribute("y0", arc.Center.Y.ToString("0.000000"));
                 xmArc.AppendChild(xmcentro);
                 XmlElement xmcraio = xmldoc.CreateElement("Radius");
-                xmcraio.InnerText = Arc.Radius.ToString("0.000");
+                xmcraio.InnerText = arc.Radius.ToString("0.000");
                 xmArc.AppendChild(xmcraio);
                 XmlElement xmstarta = xmldoc.CreateElement("Startangle");
                 // Angles are written exactly as the entity stores them, and ParseXml feeds them
                 // back into Arc unchanged.
-                xmstarta.InnerText = Arc.StartAngle.ToString("0.000");
+                xmstarta.InnerText = arc.StartAngle.ToString("0.000");
                 xmArc.AppendChild(xmstarta);
                 XmlElement xmenda = xmldoc.CreateElement("Endangle");
-                xmenda.InnerText = Arc.EndAngle.ToString("0.000");
+                xmenda.InnerText = arc.EndAngle.ToString("0.000");
                 xmArc.AppendChild(xmenda);
               }
             }
