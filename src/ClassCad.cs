@@ -426,8 +426,7 @@ namespace ACadLib
                   }
 
                   polyline.Layer = layer;
-                  ACadSharp.Color color = new ACadSharp.Color(256);
-                  polyline.Color = color;
+                  polyline.Color = Color.ByLayer;
                   block.Entities.Add(polyline);
 
                   continue;
@@ -446,8 +445,7 @@ namespace ACadLib
                   text1.Height = 0.5;
                   text1.Value = value;
                   text1.Layer = layer;
-                  ACadSharp.Color color = new ACadSharp.Color(256);
-                  text1.Color = color;
+                  text1.Color = Color.ByLayer;
                   // With center/bottom alignment the alignment point controls placement, so it is
                   // set to the same coordinates as the insert point.
                   text1.HorizontalAlignment = TextHorizontalAlignment.Center;
@@ -479,8 +477,7 @@ namespace ACadLib
                     arc1.StartAngle = startAngle;
                     arc1.EndAngle = endAngle;
                     arc1.Layer = layer;
-                    ACadSharp.Color color1 = new ACadSharp.Color(256);
-                    arc1.Color = color1;
+                    arc1.Color = Color.ByLayer;
                     block.Entities.Add(arc1);
                     // An arc without Text, as read writes it, is imported as the arc alone.
                     if (value == null)
@@ -508,8 +505,7 @@ namespace ACadLib
                     XY point7 = new XY(xPoint2, yPoint2);
                     polyline.Vertices.Add(new Vertex2D(point7));
                     polyline.Layer = layer;                    
-                    ACadSharp.Color color2 = new ACadSharp.Color(256);
-                    polyline.Color = color2;
+                    polyline.Color = Color.ByLayer;
                     block.Entities.Add(polyline);
                     
                     // texto do arco
@@ -521,8 +517,7 @@ namespace ACadLib
                     text1.Height = 0.5;
                     text1.Value = value;
                     text1.Layer = layer;
-                    ACadSharp.Color color = new ACadSharp.Color(256);
-                    text1.Color = color;
+                    text1.Color = Color.ByLayer;
                     text1.HorizontalAlignment = TextHorizontalAlignment.Center;
                     text1.VerticalAlignment = TextVerticalAlignmentType.Bottom;
 
@@ -544,7 +539,7 @@ namespace ACadLib
                   circle1.Center = new XYZ(xPoint, yPoint, 0);
                   circle1.Radius = radius;
                   circle1.Layer = layer;
-                  circle1.Color = new ACadSharp.Color(256);
+                  circle1.Color = Color.ByLayer;
                   block.Entities.Add(circle1);
 
                   continue;

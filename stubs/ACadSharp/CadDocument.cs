@@ -58,6 +58,11 @@ namespace ACadSharp
     // An indexed colour: 1 to 255, or 256 for ByLayer.
     public struct Color
     {
+        public static Color ByLayer
+        {
+            get { return new Color(256); }
+        }
+
         public short Index { get; }
 
         public Color(short index)

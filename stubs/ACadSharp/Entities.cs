@@ -12,7 +12,7 @@ namespace ACadSharp.Entities
     {
         public abstract ObjectType ObjectType { get; }
         public Layer Layer { get; set; }
-        public Color Color { get; set; } = new Color(256);
+        public Color Color { get; set; } = Color.ByLayer;
     }
 
     public class LwPolyline : Entity
