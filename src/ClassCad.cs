@@ -86,8 +86,8 @@ namespace ACadLib
                   doc.Header.ShowModelSpace = true; // 默认显示
                   doc.Header.ModelSpaceInsertionBase = XYZ.Zero;
                   doc.Header.ModelSpaceOrigin = XYZ.Zero;
-                  doc.Header.ModelSpaceXAxis = new XYZ(1, 0, 0);
-                  doc.Header.ModelSpaceYAxis = new XYZ(0, 1, 0);
+                  doc.Header.ModelSpaceXAxis = XYZ.AxisX;
+                  doc.Header.ModelSpaceYAxis = XYZ.AxisY;
 
                   string textxml = Clipboard.GetText();
                   if (!ParseXml(textxml, doc))

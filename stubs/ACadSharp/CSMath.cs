@@ -19,6 +19,8 @@ namespace CSMath
     public struct XYZ
     {
         public static readonly XYZ Zero = new XYZ(0, 0, 0);
+        public static readonly XYZ AxisX = new XYZ(1, 0, 0);
+        public static readonly XYZ AxisY = new XYZ(0, 1, 0);
 
         public double X { get; set; }
         public double Y { get; set; }
