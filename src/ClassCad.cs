@@ -123,8 +123,7 @@ namespace ACadLib
 
           XmlDocument xmldoc = new XmlDocument();
 
-            XmlDeclaration xmldecl;
-            xmldecl = xmldoc.CreateXmlDeclaration("1.0", "utf-8", null);
+            XmlDeclaration xmldecl = xmldoc.CreateXmlDeclaration("1.0", "utf-8", null);
 
             xmldoc.AppendChild(xmldecl);
 
@@ -363,10 +362,7 @@ namespace ACadLib
             xmldoc.WriteTo(xmlTextWriter);
             xmlTextWriter.Close();
 
-            string xmlContent = stringWriter.ToString();
-            // This keeps the instance reachable until the XML string has been produced.
-            GC.KeepAlive(this);
-            return xmlContent;
+            return stringWriter.ToString();
         }
 
         private bool ParseXml(string xmlContent, CadDocument caddoc)
@@ -577,9 +573,7 @@ namespace ACadLib
           // the first such index is kept, because the comparison is strict.
           for (int i = start + 1; i < end; i++)
           {
-            XYZ startPtrc = points[start];
-            XYZ endPtrc = points[end];
-            double d = PointLineDistance(points[i], startPtrc, endPtrc);
+            double d = PointLineDistance(points[i], points[start], points[end]);
             if (d > dmax)
             {
               index = i;
@@ -601,11 +595,8 @@ namespace ACadLib
           }
           else
           {
-            XYZ startPtrc = points[start];
-            XYZ endPtrc = points[end];
-
-            result.Add(startPtrc);
-            result.Add(endPtrc);
+            result.Add(points[start]);
+            result.Add(points[end]);
           }
         }
 
