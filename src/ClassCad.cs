@@ -37,7 +37,7 @@ namespace ACadLib
             }
             else
             {
-                // 3. 创建 STA 线程执行剪贴板操作
+                // 创建 STA 线程执行剪贴板操作
                 // An exception there is handed back here, as one left on that thread ends the process.
                 Exception error = null;
                 Thread staThread = new Thread(text => { try { SetClipboardText(text); } catch (Exception e) { error = e; } });
@@ -70,7 +70,7 @@ namespace ACadLib
                 // With no text on the clipboard, the method returns false and no file is created.
                 if (Clipboard.ContainsText())
                 {
-                  //1.准备一个空的新画
+                  // 准备一个空的新画
                   CadDocument doc = new CadDocument();
                   doc.CreateDefaults();
                     
